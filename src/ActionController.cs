@@ -377,7 +377,7 @@ namespace NetduinoLaserGame
         /// </summary>
         private string[] Shoot()
         {
-            _irTransceiver.Write("HIT;" + _team + ";" + _player);
+            _irTransceiver.Write("HIT;" + (int)_team + ";" + (int)_player);
             ShootSound();
             _shots++;
             return new string[2] { "Shts:" + Helper.IntToString(_shots, 3) + "-Hts:" + Helper.IntToString(_hits, 3),

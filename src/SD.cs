@@ -20,7 +20,7 @@ namespace NetduinoLaserGame
                 fs = new FileStream(@"\SD\game.log", FileMode.Create);
             }
             StreamWriter sw = new StreamWriter(fs);
-            sw.WriteLine("HIT;Player" + player + ";Team"+team);
+            sw.WriteLine("HIT;Player" + (int)player + ";Team"+(int)team);
             sw.Close();
             fs.Close();
             StorageDevice.Unmount("SD");
