@@ -404,7 +404,7 @@ namespace NetduinoLaserGame
             _currentState = ControllerState._100Start;
             _timerMinutes = 0;
             _timerHours = 1;
-            SendTextToLCD(new string[2] { " Welcome to Net-", "duino Laser Game" }, true);
+            SendTextToLCD(new string[2] { " Welcome to Net-", "duino Laser Tag" }, true);
         }
 
         /// <summary>
