@@ -2,6 +2,7 @@
  * Drives a serial character LCD module: 0xFE starts a display command (clear, box cursor, cursor
  * position, with row 2 at address 0x40) and 0x7C a backlight level from 128 (off) to 157 (full).
  */
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Text;
 
@@ -62,7 +63,7 @@ namespace NetduinoLaserGame
         /// </summary>
         public void WriteLines(string[] lines)
         {
-            var data = new System.Collections.Generic.List<byte>();
+            var data = new List<byte>();
             for (int i = 0; i < lines.Length; i++)
             {
                 data.Add(0xFE);
