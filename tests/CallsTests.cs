@@ -1,6 +1,5 @@
 // The calls that the program offers other code, made in this process.
 using System.IO;
-using Microsoft.SPOT.Hardware;
 using NetduinoLaserGame.SOUND;
 using SecretLabs.NETMF.Hardware.NetduinoPlus;
 using Xunit;
