@@ -359,6 +359,8 @@ namespace NetduinoLaserGame
         private string[] ActivateTimer()
         {
             _currentState = ControllerState._311TimerActivated;
+            _shots = 0;
+            _hits = 0;
             return new string[2] { "Timer activated" , "Cntdwn: " + Helper.IntToString(_timerHours, 2) + ":" +
                 Helper.IntToString(_timerMinutes, 2) + ":" + Helper.IntToString(_timerSeconds, 2)};
         }

@@ -143,12 +143,19 @@ namespace NetduinoLaserGame.Tests
             gun.Shows("Shts:000-Hts:001");
             gun.Receive("HIT;3;25\r");
             gun.Shows("Shts:000-Hts:002");
-            Assert.Equal("HIT;Player2;Team1\nHIT;Player25;Team3\n", gun.Log);
+            gun.Receive("HIT;4;1\rHIT;");
+            gun.Shows("Shts:000-Hts:003");
+            gun.Receive("HIT;x;1\r");
+            gun.Press("D11");
+            gun.Shows("Shts:001-Hts:003");
+            gun.Receive("HIT;2;3\r");
+            gun.Shows("Shts:001-Hts:004");
+            Assert.Equal("HIT;Player2;Team1\nHIT;Player25;Team3\nHIT;Player1;Team4\nHIT;Player3;Team2\n", gun.Log);
             gun.Until(() => gun.Tones.Contains("PWM D5: 2000 Hz\nPWM D5: 1000 Hz\nPWM D5: 900 Hz\nPWM D5: 600 Hz\n"), "the hit tones");
         }
 
         [Fact]
-        public void GameEndsAtZeroShowingShotsAndHitsThenReturnsToMainMenu()
+        public void GameEndsAtZeroShowingShotsAndHitsThenReturnsToMainMenuAndTheNextGameCountsFromZero()
         {
             using var gun = new Gun();
             gun.Shows(" Welcome to Net-");
@@ -156,9 +163,12 @@ namespace NetduinoLaserGame.Tests
             gun.Shows("<- +    Hours:00");
             gun.Press("D11", "D11", "D11", "D11", "Pin3", "Pin3");
             gun.Shows("Timer activated", "Cntdwn: 00:00:00");
-            gun.Shows("Shts:000-Hts:000", "Game has ended!");
+            gun.Receive("HIT;1;2\r");
+            gun.Shows("Shts:000-Hts:001", "Game has ended!");
             gun.Press("D6");
             gun.Shows("<-Start Game", "<-Configuration");
+            gun.Press("Pin3", "Pin3");
+            gun.Shows("Shts:000-Hts:000", "Game has ended!");
         }
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Turns the interrupts from one input pin into click and hold events for a named button.
  * Interrupts are taken in turn as press and release. A press records its time and, when holds are
- * enabled, starts a thread that raises buttonHold after about 300 ms. A release more than 15 ms
- * after the press aborts that thread if it is still running, then raises buttonClicked.
+ * enabled, starts a thread that raises buttonHold after about 300 ms. A release aborts that thread
+ * if it is still running and, more than 15 ms after the press, raises buttonClicked.
  */
 using System;
 using System.Threading;
@@ -65,13 +65,13 @@ namespace NetduinoLaserGame.Buttons
                     //end job
                     _showButtonHoldLED = false;
                     _buttonGoingUp = false;
-                    // A release 15 ms or less after the press only resets the flag, so contact
-                    // bounce raises no event. A later release raises a click even after a hold was
+                    if (_enableHold && _buttonPressedThread != null && _buttonPressedThread.IsAlive)
+                        _buttonPressedThread.Abort();
+                    // A release 15 ms or less after the press raises no click, so contact bounce
+                    // raises no event. A later release raises a click even after a hold was
                     // reported.
                     if (time.Subtract(_timeStampButtonDown).Ticks / TimeSpan.TicksPerMillisecond > 15)
                     {
-                        if (_enableHold && _buttonPressedThread != null && _buttonPressedThread.IsAlive)
-                            _buttonPressedThread.Abort();
                         buttonClicked(_name);
                     }
                 }

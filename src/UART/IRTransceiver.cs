@@ -26,7 +26,7 @@ namespace NetduinoLaserGame.UART
         {
             lock (this._buffer)
             {
-                int readBytes;
+                int readBytes = 0;
                 try
                 {
                     readBytes = this._serialPort.Read(this._buffer, 0, _bufferMax);
@@ -35,18 +35,19 @@ namespace NetduinoLaserGame.UART
                 {
                 }
 
-                for (int i = 0; i < _bufferMax; i++)
+                for (int i = 0; i < readBytes; i++)
                 {
                     if (this._buffer[i] == 13)
                     {
                         this._buffer[i] = 0x00;
-                        _receivedData = new String(System.Text.Encoding.UTF8.GetChars(_buffer)) ?? "";
+                        _receivedData = new String(System.Text.Encoding.UTF8.GetChars(_buffer, 0, i)) ?? "";
                         if (_receivedData.IndexOf("HIT", 0) >= 0)
                         {
                             var data = _receivedData.Split(';');
-                            if (data.Length == 3)
+                            short team, player;
+                            if (data.Length == 3 && Int16.TryParse(data[1], out team) && Int16.TryParse(data[2], out player) && playerHit != null)
                             {
-                                playerHit.Invoke((PlayerTeam)Convert.ToInt16(data[1]), (PlayerNumber)Convert.ToInt16(data[2]));
+                                playerHit.Invoke((PlayerTeam)team, (PlayerNumber)player);
                             }
                         }
                         break;
