@@ -239,10 +239,10 @@ namespace NetduinoLaserGame
             {
                 if (_player == PlayerNumber.Player26 && changeValue > 0)
                     _player = PlayerNumber.Player26;
-                else if (_player == (PlayerNumber)0 && changeValue < 0)
+                else if (_player == PlayerNumber.Player1 && changeValue < 0)
                     _player = PlayerNumber.Player1;
                 else
-                    _player = (PlayerNumber)(_player + changeValue);
+                    _player = _player + changeValue;
             }
 
             return new string[2] { "<- +    Player" + ((int)_player + 1), "<- -" };
@@ -262,10 +262,10 @@ namespace NetduinoLaserGame
             {
                 if (_team == PlayerTeam.Team4 && changeValue > 0)
                     _team = PlayerTeam.Team4;
-                else if (_team == (PlayerTeam)0 && changeValue < 0)
+                else if (_team == PlayerTeam.Team1 && changeValue < 0)
                     _team = PlayerTeam.Team1;
                 else
-                    _team = (PlayerTeam)(_team + changeValue);
+                    _team = _team + changeValue;
             }
             
             return new string[2] { "<- +      Team" + ((int)_team + 1), "<- -" };
