@@ -40,7 +40,7 @@ namespace NetduinoLaserGame.UART
                     if (this._buffer[i] == 13)
                     {
                         this._buffer[i] = 0x00;
-                        _receivedData = new String(System.Text.Encoding.UTF8.GetChars(_buffer, 0, i)) ?? "";
+                        _receivedData = new String(System.Text.Encoding.UTF8.GetChars(_buffer, 0, i));
                         if (_receivedData.IndexOf("HIT", 0) >= 0)
                         {
                             var data = _receivedData.Split(';');
@@ -99,7 +99,7 @@ namespace NetduinoLaserGame.UART
 
             _trigger.Write(true);
             this._serialPort.Write(data, 0, data.Length);
-            Thread.Sleep(_bufferMax);
+            Thread.Sleep(100);
             _trigger.Write(false);
         }
     }
