@@ -33,9 +33,8 @@ namespace NetduinoLaserGame.SOUND
         {
             if (frequencyInHertz != 0)
             {
-                uint dutyCycle = 50;
-                _pwm.SetDutyCycle(dutyCycle);
-                uint period = 1000000 / (frequencyInHertz);
+                _pwm.SetDutyCycle(50);
+                uint period = 1000000 / frequencyInHertz;
                 double dutyPeriod = 0.95 * period;
                 uint adjustedDuration = (uint)(durationMilliseconds <= dutyPeriod ? durationMilliseconds : dutyPeriod);
                 _pwm.SetPulse(period, adjustedDuration);
