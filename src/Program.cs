@@ -36,9 +36,8 @@ namespace NetduinoLaserGame
             _lowerMenuButton.buttonHold += ButtonHoldEventHandler;
             _lowerMenuButton.buttonHoldFeedback += ButtonHoldFeedbackEventHandler;
 
-            ThreadStart _lcdProcess = new ThreadStart(TimerRunning);
-            Thread _lcdThread = new Thread(_lcdProcess);
-            _lcdThread.Start();
+            Thread timerThread = new Thread(TimerRunning);
+            timerThread.Start();
 
             while (true)
             {
